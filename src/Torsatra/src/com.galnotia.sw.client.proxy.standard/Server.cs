@@ -48,7 +48,9 @@ namespace com.galnotia.sw.client.proxy.standard
         {
             try
             {
-                return true;
+                Session.Id = await new core.system.Session().LoginAsync(Credential);
+                Session.IsAuthenticated = Session.Id != Guid.Empty;
+                return Session.IsAuthenticated;
             }
             catch (Exception)
             {
@@ -74,7 +76,7 @@ namespace com.galnotia.sw.client.proxy.standard
                 CacheGlobal.ClientConnections.Add(new ClientConnection() { Index = 1, Hostname = "localhost", Hubname = "jasmin", Port = 80, Protocol = "http", Token = new Guid("00000000-0000-0000-0000-000000000000") });
                 var StringEntity = JsonConvert.SerializeObject(CacheGlobal);
                 File.WriteAllText("com.galnotia.sw.client.proxy.standard.ajson", StringEntity);
-                return false;
+                return true;
             }
             catch (Exception)
             {
@@ -121,7 +123,7 @@ namespace com.galnotia.sw.client.proxy.standard
                     {
                         using (var HttpClient = new HttpClient())
                         {
-                            var Result = await HttpClient.GetAsync(await ResolveUrlAsync(MethodUrl, ClientConnection));
+                            var Result = await HttpClient.GetAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId));
                             if (Result.StatusCode != HttpStatusCode.OK) return default(T);
                             return JsonConvert.DeserializeObject<T>(await Result.Content.ReadAsStringAsync());
                         }
@@ -149,7 +151,7 @@ namespace com.galnotia.sw.client.proxy.standard
                     {
                         using (var HttpClient = new HttpClient())
                         {
-                            var Result = await HttpClient.GetAsync(await ResolveUrlAsync(MethodUrl, ClientConnection));
+                            var Result = await HttpClient.GetAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId));
                             return Result.StatusCode != HttpStatusCode.OK ? false : true;
                         }
                     }
@@ -179,7 +181,7 @@ namespace com.galnotia.sw.client.proxy.standard
                         {
                             if (Data == null)
                             {
-                                var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection), null);
+                                var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), null);
                                 return Result.StatusCode != HttpStatusCode.OK ? false : true;
                             }
                             else
@@ -188,7 +190,7 @@ namespace com.galnotia.sw.client.proxy.standard
                                 using (var StringContent = new StringContent(Stringify))
                                 {
                                     StringContent.Headers.ContentType = new MediaTypeHeaderValue(MediaTypeHeader);
-                                    var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection), StringContent);
+                                    var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), StringContent);
                                     return Result.StatusCode != HttpStatusCode.OK ? false : true;
                                 }
                             }
@@ -220,7 +222,7 @@ namespace com.galnotia.sw.client.proxy.standard
                         {
                             if (Data == null)
                             {
-                                var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection), null);
+                                var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), null);
                                 string ResultContent = await Result.Content.ReadAsStringAsync();
                                 return JsonConvert.DeserializeObject<T>(ResultContent);
                             }
@@ -229,7 +231,7 @@ namespace com.galnotia.sw.client.proxy.standard
                                 using (var StringContent = new StringContent(Data))
                                 {
                                     StringContent.Headers.ContentType = new MediaTypeHeaderValue(MediaTypeHeader);
-                                    var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection), StringContent);
+                                    var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), StringContent);
                                     string ResultContent = await Result.Content.ReadAsStringAsync();
                                     return JsonConvert.DeserializeObject<T>(ResultContent);
                                 }
@@ -262,7 +264,7 @@ namespace com.galnotia.sw.client.proxy.standard
                         {
                             if (Data == null)
                             {
-                                var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection), null);
+                                var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), null);
                                 string ResultContent = await Result.Content.ReadAsStringAsync();
                                 return JsonConvert.DeserializeObject<T>(ResultContent);
                             }
@@ -272,7 +274,7 @@ namespace com.galnotia.sw.client.proxy.standard
                                 using (var StringContent = new StringContent(StringEntity))
                                 {
                                     StringContent.Headers.ContentType = new MediaTypeHeaderValue(MediaTypeHeader);
-                                    var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection), StringContent);
+                                    var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), StringContent);
                                     string ResultContent = await Result.Content.ReadAsStringAsync();
                                     return JsonConvert.DeserializeObject<T>(ResultContent);
                                 }
@@ -309,7 +311,7 @@ namespace com.galnotia.sw.client.proxy.standard
                                 MultipartFormDataContent.Add(new StringContent(DataFileName), "FileName");
                                 MultipartFormDataContent.Add(new ByteArrayContent(DataFile), "File", DataFileName);
                                 if (Data != null && !String.IsNullOrWhiteSpace(DataName)) MultipartFormDataContent.Add(new StringContent(JsonConvert.SerializeObject(Data)), DataName);
-                                var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection), MultipartFormDataContent);
+                                var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), MultipartFormDataContent);
                                 string ResultContent = await Result.Content.ReadAsStringAsync();
                                 return JsonConvert.DeserializeObject<T>(ResultContent);
                             }
@@ -345,7 +347,7 @@ namespace com.galnotia.sw.client.proxy.standard
                                 MultipartFormDataContent.Add(new StringContent(DataFileName), "FileName");
                                 MultipartFormDataContent.Add(new ByteArrayContent(DataFile), "File", DataFileName);
                                 if (Data != null && !String.IsNullOrWhiteSpace(DataName)) MultipartFormDataContent.Add(new StringContent(JsonConvert.SerializeObject(Data)), DataName);
-                                var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection), MultipartFormDataContent);
+                                var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), MultipartFormDataContent);
                                 return Result.StatusCode != HttpStatusCode.OK ? false : true;
                             }
                         }

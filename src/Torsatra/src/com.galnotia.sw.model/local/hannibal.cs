@@ -1,0 +1,4 @@
+namespace com.galnotia.sw.model.local.hannibal
+{
+    public class Report : BaseClass { }
+}
