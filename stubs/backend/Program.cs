@@ -38,7 +38,9 @@ public class Backend
 
     public static WebApplication Build(string[] Args)
     {
-        var App = WebApplication.CreateBuilder(Args).Build();
+        var Builder = WebApplication.CreateBuilder(Args);
+        Builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
+        var App = Builder.Build();
         var Backend = new Backend();
         Backend.MapSession(App.MapGroup("/sw/core/system/session"));
         Backend.MapEntity<ItemIndex>(App, "/sw/core/system/itemindex");
