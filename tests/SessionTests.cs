@@ -23,13 +23,13 @@ public class SessionTests
         Assert.True(await Session.RegisterMandateAsync(Mandates[1].Id));
 
         Assert.False(await Session.ChangePasswordAsync("wrong", "secret"));
-        Assert.True(await Session.ChangePasswordAsync("demo", "secret"));
+        Assert.True(await Session.ChangePasswordAsync("demo", "se/cret #1?"));
 
         var SessionId = Server.Session.Id;
         Assert.True(await Session.LogoutAsync());
         Assert.False(await Session.PingAsync(SessionId));
         Assert.False(await Server.LoginAsync(StandIn.Demo));
-        Assert.True(await Server.LoginAsync(new Credential { Username = "demo", Password = "secret" }));
+        Assert.True(await Server.LoginAsync(new Credential { Username = "demo", Password = "se/cret #1?" }));
     }
 
     [Fact]

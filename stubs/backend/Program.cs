@@ -7,6 +7,7 @@ using com.galnotia.sw.model.client.system;
 using com.galnotia.sw.model.core.system;
 using com.galnotia.sw.model.local.hannibal;
 using com.galnotia.sw.model.local.morpheus;
+using Microsoft.AspNetCore.Http.Features;
 using System.Collections.Concurrent;
 using System.Linq.Dynamic.Core;
 using System.Text;
@@ -68,8 +69,11 @@ public class Backend
         });
         Group.MapGet("ping/{Token:guid}", (Guid Token) => Sessions.ContainsKey(Token) ? Results.Ok() : Results.Unauthorized());
         Group.MapPost("logout/{SessionId:guid}", (Guid SessionId) => Sessions.TryRemove(SessionId, out _) ? Results.Ok() : Results.Unauthorized());
-        Group.MapGet("changepassword/{SessionId:guid}/{PasswordCurrent}/{PasswordNew}", (Guid SessionId, string PasswordCurrent, string PasswordNew) =>
+        Group.MapGet("changepassword/{SessionId:guid}/{PasswordCurrent}/{PasswordNew}", (Guid SessionId, HttpContext Context) =>
         {
+            // The route values keep %2F escaped: the passwords are unescaped from the raw path
+            var Passwords = Context.Features.Get<IHttpRequestFeature>().RawTarget.Split('/').TakeLast(2).Select(Uri.UnescapeDataString).ToArray();
+            var (PasswordCurrent, PasswordNew) = (Passwords[0], Passwords[1]);
             if (!Sessions.TryGetValue(SessionId, out var Login) || Login.User.Password != PasswordCurrent) return Results.Unauthorized();
             Login.User.Password = PasswordNew;
             return Results.Ok();

@@ -50,7 +50,7 @@ namespace com.galnotia.sw.client.proxy.standard.core.system
 		{
 			try
 			{
-				return await Server.DoHttpGetBooleanAsync ($"{AppUrl}/changepassword/{Server.Session.Id.ToString (Server.MediaGuidFormat)}/{PasswordCurrent}/{PasswordNew}", true);
+				return await Server.DoHttpGetBooleanAsync ($"{AppUrl}/changepassword/{Server.Session.Id.ToString (Server.MediaGuidFormat)}/{Uri.EscapeDataString (PasswordCurrent)}/{Uri.EscapeDataString (PasswordNew)}", true);
 			}
 			catch (Exception) { return false; }
 			finally { }
