@@ -1,5 +1,4 @@
 using com.galnotia.sw.model.client.system;
-using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -72,8 +71,8 @@ namespace com.galnotia.sw.client.proxy.standard
                 CacheGlobal.Session.Id = Guid.Empty;
                 CacheGlobal.Session.IsAuthenticated = false;
                 CacheGlobal.Session.IsRegistered = false;
-                CacheGlobal.ClientConnections.Add(new ClientConnection() { Index = 0, Hostname = "localhost", Hubname = "jasmin", Port = 443, Protocol = "https", Token = new Guid("00000000-0000-0000-0000-000000000000") });
-                CacheGlobal.ClientConnections.Add(new ClientConnection() { Index = 1, Hostname = "localhost", Hubname = "jasmin", Port = 80, Protocol = "http", Token = new Guid("00000000-0000-0000-0000-000000000000") });
+                CacheGlobal.ClientConnections.Add(new ClientConnection() { Index = 0, Hostname = "localhost", Hubname = "jasmin", Port = 443, Protocol = "https", Token = Guid.Empty });
+                CacheGlobal.ClientConnections.Add(new ClientConnection() { Index = 1, Hostname = "localhost", Hubname = "jasmin", Port = 80, Protocol = "http", Token = Guid.Empty });
                 var StringEntity = JsonConvert.SerializeObject(CacheGlobal);
                 File.WriteAllText("com.galnotia.sw.client.proxy.standard.ajson", StringEntity);
                 return true;
@@ -98,7 +97,6 @@ namespace com.galnotia.sw.client.proxy.standard
                 if (MethodUrl.StartsWith("\\")) MethodUrl = MethodUrl.Remove(0, 1);
                 if (!MethodUrl.StartsWith("/")) MethodUrl = "/" + MethodUrl;
                 if (MethodUrl.EndsWith("/") || MethodUrl.EndsWith("\\")) MethodUrl = MethodUrl.Remove(MethodUrl.Length - 1, 1);
-                var CacheGlobal = await system.CacheGlobal.GetAsync();
                 var Url = string.Format("{0}://{1}:{2}{3}{4}", ClientConnection.Protocol, ClientConnection.Hostname, ClientConnection.Port, NoSessionId ? "" : "/" + Session.Id.ToString(MediaGuidFormat), MethodUrl);
                 return new Uri(Url).AbsoluteUri;
             }
@@ -152,7 +150,7 @@ namespace com.galnotia.sw.client.proxy.standard
                         using (var HttpClient = new HttpClient())
                         {
                             var Result = await HttpClient.GetAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId));
-                            return Result.StatusCode != HttpStatusCode.OK ? false : true;
+                            return Result.StatusCode == HttpStatusCode.OK;
                         }
                     }
                     catch (Exception ex) { continue; }
@@ -182,7 +180,7 @@ namespace com.galnotia.sw.client.proxy.standard
                             if (Data == null)
                             {
                                 var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), null);
-                                return Result.StatusCode != HttpStatusCode.OK ? false : true;
+                                return Result.StatusCode == HttpStatusCode.OK;
                             }
                             else
                             {
@@ -191,7 +189,7 @@ namespace com.galnotia.sw.client.proxy.standard
                                 {
                                     StringContent.Headers.ContentType = new MediaTypeHeaderValue(MediaTypeHeader);
                                     var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), StringContent);
-                                    return Result.StatusCode != HttpStatusCode.OK ? false : true;
+                                    return Result.StatusCode == HttpStatusCode.OK;
                                 }
                             }
                         }
@@ -305,7 +303,7 @@ namespace com.galnotia.sw.client.proxy.standard
                     {
                         using (var HttpClient = new HttpClient())
                         {
-                            if (DataFile == null || DataFile?.Length == 0 || String.IsNullOrWhiteSpace(DataFileName)) return default(T);
+                            if (DataFile == null || DataFile.Length == 0 || String.IsNullOrWhiteSpace(DataFileName)) return default(T);
                             using (var MultipartFormDataContent = new MultipartFormDataContent())
                             {
                                 MultipartFormDataContent.Add(new StringContent(DataFileName), "FileName");
@@ -341,14 +339,14 @@ namespace com.galnotia.sw.client.proxy.standard
                     {
                         using (var HttpClient = new HttpClient())
                         {
-                            if (DataFile == null || DataFile?.Length == 0 || String.IsNullOrWhiteSpace(DataFileName)) return false;
+                            if (DataFile == null || DataFile.Length == 0 || String.IsNullOrWhiteSpace(DataFileName)) return false;
                             using (var MultipartFormDataContent = new MultipartFormDataContent())
                             {
                                 MultipartFormDataContent.Add(new StringContent(DataFileName), "FileName");
                                 MultipartFormDataContent.Add(new ByteArrayContent(DataFile), "File", DataFileName);
                                 if (Data != null && !String.IsNullOrWhiteSpace(DataName)) MultipartFormDataContent.Add(new StringContent(JsonConvert.SerializeObject(Data)), DataName);
                                 var Result = await HttpClient.PostAsync(await ResolveUrlAsync(MethodUrl, ClientConnection, NoSessionId), MultipartFormDataContent);
-                                return Result.StatusCode != HttpStatusCode.OK ? false : true;
+                                return Result.StatusCode == HttpStatusCode.OK;
                             }
                         }
                     }
