@@ -28,10 +28,10 @@ namespace com.galnotia.sw.client.proxy.standard.system
             try
             {
                 var Session = new Session() { Id = Guid.Empty };
-                if (ClientConnections == null || ClientConnections?.Count < 1)
+                if (ClientConnections == null || ClientConnections.Count < 1)
                 {
                     var CacheGlobal = Entity.Read<com.galnotia.sw.model.client.system.CacheGlobal>("com.galnotia.sw.client.proxy.standard", string.Empty, string.Empty);
-                    if (CacheGlobal == null || CacheGlobal?.ClientConnections == null || CacheGlobal?.ClientConnections.Count < 1)
+                    if (CacheGlobal == null || CacheGlobal.ClientConnections == null || CacheGlobal.ClientConnections.Count < 1)
                         throw new Exception("The CacheGlobal config could not be loaded");
                     ClientConnections = CacheGlobal.ClientConnections;
                     Session = CacheGlobal.Session == null ? Session : CacheGlobal.Session;
@@ -62,7 +62,7 @@ namespace com.galnotia.sw.client.proxy.standard.system
             try
             {
                 var CacheGlobal = com.galnotia.sw.core.system.Cache.Keys.Get<com.galnotia.sw.model.client.system.CacheGlobal>();
-                if (CacheGlobal == null || CacheGlobal?.ClientConnections == null || CacheGlobal?.ClientConnections.Count < 1)
+                if (CacheGlobal == null || CacheGlobal.ClientConnections == null || CacheGlobal.ClientConnections.Count < 1)
                 {
                     if (!Init()) throw new Exception("The CacheGlobal could not be loaded");
                     CacheGlobal = com.galnotia.sw.core.system.Cache.Keys.Get<com.galnotia.sw.model.client.system.CacheGlobal>();
@@ -81,7 +81,7 @@ namespace com.galnotia.sw.client.proxy.standard.system
             try
             {
                 var CacheGlobal = com.galnotia.sw.core.system.Cache.Keys.Get<com.galnotia.sw.model.client.system.CacheGlobal>();
-                if (CacheGlobal == null || CacheGlobal?.ClientConnections == null || CacheGlobal?.ClientConnections.Count < 1)
+                if (CacheGlobal == null || CacheGlobal.ClientConnections == null || CacheGlobal.ClientConnections.Count < 1)
                     if (!Init()) throw new Exception("The CacheGlobal could not be loaded");
                 return true;
             }
